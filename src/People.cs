@@ -62,10 +62,6 @@ public class People : MonoBehaviour {
 			SetRunToMe();
 		}
 
-		// Rigidbodies end up non-kinematic after Start, even though PhysOff ran above.
-		foreach(Rigidbody phObj in phChild)
-			phObj.isKinematic = false;
-
 		startPos = this.transform.position;
 		this.transform.position = startPos;
 	}

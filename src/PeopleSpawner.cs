@@ -92,6 +92,6 @@ public class PeopleSpawner : MonoBehaviour {
 
 	public void NewPeople()
 	{
-
+		SpawnPeople(Random.Range(1, 3), 50.0f);
 	}
 }
