@@ -160,8 +160,8 @@ public class PlayerParams : MonoBehaviour {
 		// Any change restarts the wanted timer at 50.
 		wantedTimer = 50.0f;
 
-		// Level ranges: 1-10 gives 1, 11-30 gives 2, 31-80 gives 3, 81-200 gives 4; above 200 the
-		// level stays as it was.
+		// Level ranges: 1-10 gives 1, 11-30 gives 2, 31-80 gives 3, 81-200 gives 4, above 200
+		// gives 5.
 		if(wantedPoints <= 0)
 			wantedLevel = 0;
 
@@ -176,6 +176,9 @@ public class PlayerParams : MonoBehaviour {
 
 		if(wantedPoints > 80 && wantedPoints <= 200)
 			wantedLevel = 4;
+
+		if(wantedPoints > 200)
+			wantedLevel = 5;
 	}
 
 	private int NeedCops()
