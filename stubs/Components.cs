@@ -45,7 +45,6 @@ namespace UnityEngine
 
 	public enum ForceMode
 	{
-		Force,
 		Impulse
 	}
 
