@@ -61,16 +61,17 @@ namespace UnityEngine
 
 		static GameObject Copy(GameObject original, Dictionary<Object, Object> clones)
 		{
-			clones[original] = original.MemberwiseClone() as GameObject;
+			GameObject copy = (GameObject)original.MemberwiseClone();
+			clones[original] = copy;
 
 			foreach(Component component in original.components)
-				clones[component] = component.MemberwiseClone() as Component;
+				clones[component] = (Component)component.MemberwiseClone();
 
 			foreach(Transform child in original.transform.children)
 				Copy(child.gameObject, clones);
 
-			Engine.objects.Add((GameObject)clones[original]);
-			return (GameObject)clones[original];
+			Engine.objects.Add(copy);
+			return copy;
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> clones)
