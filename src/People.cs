@@ -75,6 +75,14 @@ public class People : MonoBehaviour {
 			startPosSets--;
 		}
 
+		// If the target was destroyed, or none was set, falls back to a random waypoint before
+		// any mode reads it.
+		if(destObj == null && !isDead)
+		{
+			SetDestObj();
+			SetWalk();
+		}
+
 		peopleBody.transform.localRotation = Quaternion.Euler(new Vector3(peopleBody.transform.localRotation.z, 0.0f, peopleBody.transform.localRotation.z));
 
 		// Arriving within 2 units of a waypoint picks a new random one, so walkers wander without
@@ -165,13 +173,6 @@ public class People : MonoBehaviour {
 
 		if(!isDead)
 		{
-			// If the target was destroyed, falls back to a random waypoint.
-			if(destObj == null)
-			{
-				SetDestObj();
-				SetWalk();
-			}
-
 			// A dead target or a player with no health makes this person pick a new target through
 			// PanicMe.
 			if(destObj.tag == "People" && destObj.GetComponent<People>().isDead)

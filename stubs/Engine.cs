@@ -105,7 +105,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		public string tag = "Untagged";
-		public Transform transform;
+		internal Transform ownTransform;
 		internal bool activeSelf = true;
 		internal List<Component> components = new List<Component>();
 
@@ -114,6 +114,12 @@ namespace UnityEngine
 			this.name = name;
 			AddComponent<Transform>();
 			Engine.objects.Add(this);
+		}
+
+		// As in Unity, a destroyed object's transform can't be reached.
+		public Transform transform
+		{
+			get { return destroyed ? throw new InvalidOperationException(name + " has been destroyed") : ownTransform; }
 		}
 
 		internal bool active
@@ -134,8 +140,8 @@ namespace UnityEngine
 			// A RectTransform takes the place of the plain Transform.
 			if(component is Transform)
 			{
-				components.Remove(transform);
-				transform = component as Transform;
+				components.Remove(ownTransform);
+				ownTransform = component as Transform;
 			}
 
 			components.Add(component);
@@ -399,7 +405,7 @@ namespace UnityEngine
 				foreach(Component part in gameObject.components)
 					part.destroyed = true;
 
-				foreach(Transform child in gameObject.transform.children)
+				foreach(Transform child in gameObject.ownTransform.children)
 					Remove(child.gameObject);
 			}
 		}

@@ -139,12 +139,17 @@ public class PeopleTests : Game
 	{
 		People person = Spawn(1, new Vector3(0.0f, 0.0f, 10.0f));
 		People cop = Spawn(3, new Vector3(0.0f, 0.0f, 10.0f));
+		People fighter = Spawn(2, new Vector3(0.0f, 0.0f, 10.0f));
 		Engine.Run(0.3f);
-		player.transform.position = new Vector3(150.0f, 0.0f, 0.0f);
+		fighter.destObj = person.gameObject;
+		fighter.SetRunToMe();
+		person.transform.position = cop.transform.position = new Vector3(150.0f, 0.0f, 0.0f);
+		Engine.Step();
 		Engine.Step();
 
 		Assert.True(person == null && cop == null);
-		Assert.InRange(Assert.Single(people).GetComponent<People>().peopleType, 1, 2);
+		Assert.Equal(2, people.Count(crowd => crowd.GetComponent<People>().peopleType != 3));
+		Assert.True(fighter.peopleMode == 1 && fighter.destObj.tag == "PeopleNode");
 	}
 
 	[Fact]
