@@ -430,8 +430,8 @@ public class People : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Turns off the collider so the body no longer blocks or triggers, then asks for a replacement
-	/// after 10 seconds.
+	/// Turns off the collider so the body no longer blocks or triggers, asks for a replacement
+	/// after 10 seconds and removes the body 25 seconds later.
 	/// </summary>
 	IEnumerator PeopleDeath()
 	{
@@ -442,6 +442,7 @@ public class People : MonoBehaviour {
 			gameScripts.GetComponent<PeopleSpawner>().NewPeople();
 
 		yield return new WaitForSeconds(25.0f);
+		Destroy(this.gameObject);
 	}
 
 	void OnTriggerEnter(Collider other)

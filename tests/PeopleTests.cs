@@ -132,6 +132,8 @@ public class PeopleTests : Game
 		Assert.Equal(3, people.Count(person => person.GetComponent<People>().peopleType != 3));
 		Engine.Run(0.2f);
 		Assert.Equal(6, people.Count(person => person.GetComponent<People>().peopleType != 3));
+		Engine.Run(25.0f);
+		Assert.True(walker == null && victim == null && chaser == null);
 	}
 
 	[Fact]
