@@ -146,7 +146,6 @@ public class PlayerParams : MonoBehaviour {
 		mainCamera.GetComponent<Rigidbody>().isKinematic = true;
 
 		GetComponent<ScreenFade>().FadeOut();
-		Application.LoadLevel("MainMenu");
 	}
 
 	public void GetMoney(int money)

@@ -215,17 +215,6 @@ namespace UnityEngine
 		}
 	}
 
-	// No scenes exist to load: the level asked for is kept.
-	public static class Application
-	{
-		public static string loadedLevelName;
-
-		public static void LoadLevel(string name)
-		{
-			loadedLevelName = name;
-		}
-	}
-
 	public static class AudioListener
 	{
 		public static float volume = 1.0f;

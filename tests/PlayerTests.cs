@@ -77,7 +77,6 @@ public class PlayerTests : Game
 		Assert.True(cop == null && player.GetComponent<FirstPersonController>().enabled);
 		Assert.Equal(player.transform, mainCamera.transform.parent);
 		Assert.True(mainCamera.GetComponent<Rigidbody>().isKinematic);
-		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Engine.Run(1.1f);
 		Assert.Equal(0.0f, fade.color.a);
 		Assert.Equal(1.0f, AudioListener.volume);
