@@ -522,6 +522,14 @@ public class People : MonoBehaviour {
 			case 4:
 				SetRunToMe();
 			break;
+
+			case 5:
+				SetWait();
+			break;
+
+			case 6:
+				SetFallowMe();
+			break;
 		}
 	}
 
