@@ -51,13 +51,13 @@ public class PeopleSpawner : MonoBehaviour {
 			{
 				if(type == 1 || type == 2)
 				{
-					GameObject newPeople = (GameObject)Instantiate(people[Random.Range(0, people.Length)], nodes[k].transform.position, this.transform.rotation);
+					GameObject newPeople = Instantiate(people[Random.Range(0, people.Length)], nodes[k].transform.position, this.transform.rotation);
 					newPeople.GetComponent<People>().peopleType = type;
 				}
 
 				if(type == 3)
 				{
-					GameObject newCop = (GameObject)Instantiate(cop, nodes[k].transform.position, this.transform.rotation);
+					GameObject newCop = Instantiate(cop, nodes[k].transform.position, this.transform.rotation);
 					newCop.GetComponent<People>().peopleType = type;
 				}
 

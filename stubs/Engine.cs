@@ -43,10 +43,10 @@ namespace UnityEngine
 		/// <summary>
 		/// Clones a whole GameObject hierarchy, active; references into the hierarchy point at the clone's parts.
 		/// </summary>
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			Dictionary<Object, Object> clones = new Dictionary<Object, Object>();
-			GameObject copy = Copy((GameObject)original, clones);
+			GameObject copy = Copy(original as GameObject, clones);
 
 			foreach(Object clone in clones.Values)
 				for(Type type = clone.GetType(); type != typeof(Object); type = type.BaseType)
@@ -56,7 +56,7 @@ namespace UnityEngine
 			copy.activeSelf = true;
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
-			return copy;
+			return copy as T;
 		}
 
 		static GameObject Copy(GameObject original, Dictionary<Object, Object> clones)

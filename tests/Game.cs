@@ -31,7 +31,7 @@ public abstract class Game
 	protected People Spawn(int type, Vector3 position)
 	{
 		scripts.GetComponent<PeopleSpawner>().maxPeople = 0;
-		People person = ((GameObject)Object.Instantiate(scripts.GetComponent<PeopleSpawner>().people[0], position, Quaternion.identity)).GetComponent<People>();
+		People person = Object.Instantiate(scripts.GetComponent<PeopleSpawner>().people[0], position, Quaternion.identity).GetComponent<People>();
 		person.peopleType = type;
 		return person;
 	}
