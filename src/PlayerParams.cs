@@ -182,32 +182,32 @@ public class PlayerParams : MonoBehaviour {
 
 	private int NeedCops()
 	{
-		int carParams = 0;
+		int cops = 0;
 
 		switch(wantedLevel)
 		{
 			case 1:
-				carParams = 1;
+				cops = 1;
 			break;
 
 			case 2:
-				carParams = 3;
+				cops = 3;
 			break;
 
 			case 3:
-				carParams = 7;
+				cops = 7;
 			break;
 
 			case 4:
-				carParams = 12;
+				cops = 12;
 			break;
 
 			case 5:
-				carParams = 52;
+				cops = 52;
 			break;
 		}
 
-		return carParams;
+		return cops;
 	}
 
 	private void ClearAllCops()
@@ -222,16 +222,16 @@ public class PlayerParams : MonoBehaviour {
 
 	private int CopsCount()
 	{
-		int carParams = 0;
+		int cops = 0;
 		GameObject[] people = GameObject.FindGameObjectsWithTag("People");
 
 		for(int i=0; i<people.Length; i++)
 		{
 			if(people[i].GetComponent<People>().peopleType == 3 && !people[i].GetComponent<People>().GetIsDead())
-				carParams ++;
+				cops ++;
 		}
 
-		return carParams;
+		return cops;
 	}
 
 	IEnumerator AllCopsToMe()
