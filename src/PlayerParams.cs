@@ -66,7 +66,7 @@ public class PlayerParams : MonoBehaviour {
 			// 3 needs 7, so with 4 alive 3 more spawn.
 			maxCops = NeedCops() - CopsCount();
 
-			for(int i=0, n = maxCops; i<n; i++)
+			for(int i=0; i<maxCops; i++)
 			{
 				GetComponent<PeopleSpawner>().SpawnPeople(3, 50.0f);
 			}
@@ -275,7 +275,7 @@ public class PlayerParams : MonoBehaviour {
 		// the door.
 		for(int i=prisonTime; i>=0; i--)
 		{
-			prisonText.text = Mathf.Round(i) + " Days";
+			prisonText.text = i + " Days";
 			yield return new WaitForSeconds(0.25f);
 		}
 
