@@ -13,7 +13,7 @@ public class PeopleSpawner : MonoBehaviour {
 	public int maxPeople = 10;
 	private GameObject[] nodes;
 	private GameObject player;
-	private int k;
+	private int nodeIndex;
 	private bool isSpawnTimer;
 	
 
@@ -43,34 +43,34 @@ public class PeopleSpawner : MonoBehaviour {
 
 	public void SpawnPeople(int type, float distance)
 	{
-		// k is kept between calls, so each search continues from the next node in a round robin;
-		// one call spawns at most one person.
-		while(k < nodes.Length)
+		// nodeIndex is kept between calls, so each search continues from the next node in a round
+		// robin; one call spawns at most one person.
+		while(nodeIndex < nodes.Length)
 		{
-			if(Vector3.Distance(nodes[k].transform.position, player.transform.position) > distance && Vector3.Distance(nodes[k].transform.position, player.transform.position) < 100.0f)
+			if(Vector3.Distance(nodes[nodeIndex].transform.position, player.transform.position) > distance && Vector3.Distance(nodes[nodeIndex].transform.position, player.transform.position) < 100.0f)
 			{
 				if(type == 1 || type == 2)
 				{
-					GameObject newPeople = Instantiate(people[Random.Range(0, people.Length)], nodes[k].transform.position, this.transform.rotation);
+					GameObject newPeople = Instantiate(people[Random.Range(0, people.Length)], nodes[nodeIndex].transform.position, this.transform.rotation);
 					newPeople.GetComponent<People>().peopleType = type;
 				}
 
 				if(type == 3)
 				{
-					GameObject newCop = Instantiate(cop, nodes[k].transform.position, this.transform.rotation);
+					GameObject newCop = Instantiate(cop, nodes[nodeIndex].transform.position, this.transform.rotation);
 					newCop.GetComponent<People>().peopleType = type;
 				}
 
-				k++;
+				nodeIndex++;
 				break;
 			}
 
-			k++;
+			nodeIndex++;
 		}
 
 		// Wraps after a full pass; if no node is in range, nothing spawns this call.
-		if(k == nodes.Length)
-			k = 0;
+		if(nodeIndex == nodes.Length)
+			nodeIndex = 0;
 	}
 
 	private void MixArray(GameObject[] array)
