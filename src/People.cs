@@ -354,8 +354,7 @@ public class People : MonoBehaviour {
 				anim.SetBool("isHit", false);
 				anim.SetBool("isRun", false);
 
-				RagdollHelper ragdollHelper = GetComponent<RagdollHelper>();
-				ragdollHelper.ragdolled = true;
+				GetComponent<RagdollHelper>().ragdolled = true;
 				PhysOn();
 
 				if(!isDead)
@@ -487,8 +486,7 @@ public class People : MonoBehaviour {
 
 		if(!isDead && !isCanStand)
 		{
-			RagdollHelper ragdollHelper = GetComponent<RagdollHelper>();
-			ragdollHelper.ragdolled = false;
+			GetComponent<RagdollHelper>().ragdolled = false;
 			PhysOff();
 		}
 	}
