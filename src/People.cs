@@ -492,8 +492,8 @@ public class People : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Restarts the movement that matched the mode held before falling; modes 4 and 4-style
-	/// striking resume as a chase.
+	/// Restarts the movement that matched the mode held before falling; striking (mode 4) resumes
+	/// as a chase.
 	/// </summary>
 	private void ToLive()
 	{
